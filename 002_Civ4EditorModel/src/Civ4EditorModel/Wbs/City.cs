@@ -1,0 +1,40 @@
+using Civ4EditorModel.Properties;
+using Civ4EditorModel.Wbs.Persist;
+using Foundation;
+
+namespace Civ4EditorModel.Wbs
+{
+	[Civ4PersistenceAttribute(typeof(CityPersistence))]
+	public abstract class City : Concept<City>
+	{
+		public static readonly City type = Prototype<City>.Instance;
+
+		public abstract Field<City, Plot> Plot { get; }
+		public abstract Field<City, Player> CityOwner { get; }
+		public abstract Field<City, string> CityName { get; }
+		public abstract Field<City, int> CityPopulation { get; }
+
+		public abstract Field<City, Civ4Info> ProductionUnit { get; }
+		public abstract Field<City, Civ4Info> ProductionBuilding { get; }
+		public abstract Field<City, Civ4Info> ProductionProject { get; }
+		public abstract Field<City, Civ4Info> ProudctionProcess { get; }
+
+		public abstract ContainerField<City, Civ4Info> Buildings { get;}
+		public abstract ContainerField<City, Civ4Info> Religions { get; }
+		public abstract ContainerField<City, Civ4Info> HolyCities { get; }
+	    public abstract Field<City, string> ScriptData { get; }
+	    public abstract ContainerField<City, PlayerValue> Culture { get; }
+
+		protected override void InitializePrototype()
+		{
+			// The owner pick list is built by following a reference from the plot to the game's
+			// teams.
+			CityOwner.AddComplexAttribute(new FieldByRefPickList(new Ref(Plot, Game.type.Teams)));
+		}
+
+	    protected override void Initialize()
+	    {
+	        base.Initialize();
+	    }
+	}
+}

@@ -1,0 +1,141 @@
+using System;
+using Foundation;
+
+namespace Civ4EditorModel.Wbs.Persist
+{
+    public class ExtraDetailContainerAdapter<TConcept, TChild, TDetail1, TDetail2> : Civ4PersistenceAdapter
+        where TConcept : Concept<TConcept>
+        where TChild : Concept<TChild>
+    {
+        Field<TConcept, ConceptContainer<TChild>> containerField;
+        Field<TChild, TDetail1> detailField1;
+        Field<TChild, TDetail2> detailField2;
+        string storedName1;
+        string storedName2;
+
+        bool valueIsSecond = true;
+
+        public ExtraDetailContainerAdapter(Field<TConcept, ConceptContainer<TChild>> containerField, Field<TChild, TDetail1> detailField1, Field<TChild, TDetail2> detailField2, string storedName1, string storedName2)
+        {
+            this.containerField = containerField;
+            this.detailField1 = detailField1;
+            this.detailField2 = detailField2;
+            this.storedName1 = storedName1;
+            this.storedName2 = storedName2;
+        }
+
+        public override void Save(Civ4PersistenceSaveContext saveContext, ConceptBase concept)
+        {
+            Field<TConcept, ConceptContainer<TChild>> containerField = (Field<TConcept,ConceptContainer<TChild>>) concept.GetField(this.containerField);
+            foreach (TChild child in containerField.Value)
+            {
+                
+                Field<TChild, TDetail1> f = child.GetField(detailField1);
+                Field<TChild, TDetail2> f1 = child.GetField(detailField2);
+
+                // The field objects are converted here, not their values, unlike PairedAdapter.
+                string text = saveContext.Converter.ConvertToString(f);
+                string text1 = saveContext.Converter.ConvertToString(f1);
+
+                saveContext.Write(storedName1 + "=" + text + ", " + storedName2 + "=" + text1);
+            }
+        }
+
+        public override LoadReturnCode Load(Civ4PersistenceLoadContext loadContext, ConceptBase concept)
+        {
+            Field<TConcept, ConceptContainer<TChild>> containerField = (Field<TConcept,ConceptContainer<TChild>>) concept.GetField(this.containerField);
+
+            // Consecutive matching lines are read until one no longer starts with the first name,
+            // moving to the next line after each.
+            while(loadContext.Line.StartsWith(storedName1) && loadContext.Line.Contains(storedName2)) 
+            {
+                string[] splitStrings = loadContext.Line.Split(new string[] { ", " }, StringSplitOptions.RemoveEmptyEntries);
+
+                string s1 = splitStrings[0].Split('=')[1];
+                string s2 = splitStrings[1].Split('=')[1];
+
+
+                //Both values are read from the line; valueIsSecond chooses which of the two 
+                //is used to set up data into the Model.
+                string s = valueIsSecond ? s2 : s1;
+
+                TChild val = (TChild) loadContext.Converter.ConvertFromString(containerField, s, typeof(TChild));
+                
+                containerField.Value.Add(val);
+                loadContext.NextLine();
+                
+            }
+
+            // found is returned even when no line matched.
+            return LoadReturnCode.found;
+        }
+    }
+    /// <summary>
+    /// This class saves each child of a list between a Begin and an End line:
+    /// 
+    /// BeginLandmark
+    ///     Color=White
+    ///     Note=northbalkan3ironmine
+    /// EndLandmark
+    /// BeginLandmark
+    ///     Color=Magenta
+    ///     GroupName=Colors
+    /// EndLandmark
+    /// </summary>
+    public class EmbeddedContainerAdapter<C, V> : Civ4PersistenceAdapter
+        where C : Concept<C>
+        where V : Concept<V>
+    {
+        
+
+        Field<C, ConceptContainer<V>> field;
+        string storedName;
+        
+
+        public EmbeddedContainerAdapter(Field<C, ConceptContainer<V>> field, string storedName)
+        {
+            this.field  = field;
+            this.storedName = storedName;
+        }
+        public override void Save(Civ4PersistenceSaveContext saveContext, ConceptBase concept)
+        {
+            Field<C, ConceptContainer<V>> field = (Field<C,ConceptContainer<V>>) concept.GetField(this.field);
+            foreach (V child in field.Value)
+            {
+                // Each child is enclosed by Begin and End lines around its indented fields, and
+                // Load depends on that exact text.
+                saveContext.Write("Begin" + storedName);
+                saveContext.Indent++;
+                Civ4Persistence<V> persistence = Civ4Persistence<V>.Instance;
+                persistence.Save(saveContext, child);
+                saveContext.Indent--;
+                saveContext.Write("End" + storedName);
+            }
+        }
+
+        public override LoadReturnCode Load(Civ4PersistenceLoadContext loadContext, ConceptBase concept)
+        {
+            Field<C, ConceptContainer<V>> field = (Field<C,ConceptContainer<V>>) concept.GetField(this.field);
+            // Without a single Begin line the result stays unfound.
+            LoadReturnCode retCode = LoadReturnCode.unfound;
+            //while we find "Begin" followed by the stored name, e.g. "BeginLandmark".
+            while (loadContext.Line == "Begin" + storedName)
+            {
+                loadContext.NextLine();
+                retCode = LoadReturnCode.found;
+                Civ4Persistence<V> persistence = Civ4Persistence<V>.Instance;
+                V val = Foundation.DefaultConcept<V>.NewInstance();
+                // The child persistence reads the lines inside the block; the NextLine after it
+                // steps past the End line.
+                persistence.Load(loadContext, val);
+                field.Value.Add(val);
+                loadContext.NextLine();
+            }
+
+            return retCode;
+        }
+    }
+
+
+    
+}
