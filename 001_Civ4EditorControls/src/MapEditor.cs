@@ -446,11 +446,11 @@ namespace Civ4EditorControls
                         }
                         
                         // Fill elevation layer (hill, mountain)
-                        if (plotType == Civ4EditorModel.Wbs.PlotType.Peak || plotType == Civ4EditorModel.Wbs.PlotType.Hill)
+                        if (plotType == Civ4EditorModel.Wbs.PlotType.mountain || plotType == Civ4EditorModel.Wbs.PlotType.hilly)
                         {
-                            if (plotType == Civ4EditorModel.Wbs.PlotType.Peak)
+                            if (plotType == Civ4EditorModel.Wbs.PlotType.mountain)
                                 drawTerrainColor = Peak;
-                            else if (plotType == Civ4EditorModel.Wbs.PlotType.Hill)
+                            else if (plotType == Civ4EditorModel.Wbs.PlotType.hilly)
                                 drawTerrainColor = Hill;
 
                             // Vertical stripes keep hills and peaks distinct from the feature
@@ -560,9 +560,9 @@ namespace Civ4EditorControls
                     // Hill and peak entries set the plot type, feature entries set the feature,
                     // and anything else replaces the terrain.
                     if (terrain == GameInfoProvider.HillInfo)
-                        map[x, y].PlotType.Value = Civ4EditorModel.Wbs.PlotType.Hill;
+                        map[x, y].PlotType.Value = Civ4EditorModel.Wbs.PlotType.hilly;
                     else if (terrain == GameInfoProvider.PeakInfo)
-                        map[x, y].PlotType.Value = Civ4EditorModel.Wbs.PlotType.Peak;
+                        map[x, y].PlotType.Value = Civ4EditorModel.Wbs.PlotType.mountain;
                     else if (terrain.IsFeature.Value)
                         map[x, y].FeatureType.Value = terrain;
                     else

@@ -1,4 +1,3 @@
-using Civ4EditorModel.Properties;
 using Civ4EditorModel.Wbs.Persist;
 using Foundation;
 
