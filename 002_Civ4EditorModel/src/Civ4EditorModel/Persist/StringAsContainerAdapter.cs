@@ -20,12 +20,10 @@ namespace Civ4EditorModel.Persist
 
 		public override void Save(Civ4PersistenceSaveContext saveContext, ConceptBase concept)
 		{
-			string stringValue = field.Value;
+			string stringValue = ((Field<C, string>)concept.GetField(field)).Value;
 			if (stringValue != null)
 			{
-				// Splitting on both characters turns "\r\n" into an extra empty entry, so each
-				// CRLF break writes an empty line too.
-				string[] splitValue = stringValue.Split('\n', '\r');
+				string[] splitValue = stringValue.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
 				foreach (string value in splitValue)
 				{
 					saveContext.WriteValue(storedName, value);
@@ -35,16 +33,18 @@ namespace Civ4EditorModel.Persist
 
 		public override LoadReturnCode Load(Civ4PersistenceLoadContext loadContext, ConceptBase concept)
 		{
-			// Lines are joined without separators, so the line breaks split off on save are not
-			// restored.
+			Field<C, string> field = (Field<C, string>)concept.GetField(this.field);
+			LoadReturnCode loadReturnCode = LoadReturnCode.unfound;
+			// Each line becomes one line of the string.
 			while (loadContext.Line.StartsWith(storedName))
 			{
+				loadReturnCode = LoadReturnCode.found;
 				string value = loadContext.Line.Substring(loadContext.Line.IndexOf('=') + 1);
-				field.Value += value;
+				field.Value = field.Value == null ? value : field.Value + "\r\n" + value;
 				loadContext.NextLine();
 			}
 
-			return LoadReturnCode.found;
+			return loadReturnCode;
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using Civ4EditorModel.Wbs.Persist;
+using Civ4MapGenerator.GameInfo;
 using Foundation;
 
 namespace Civ4EditorModel.Wbs
@@ -29,6 +30,12 @@ namespace Civ4EditorModel.Wbs
 			// The owner pick list is built by following a reference from the plot to the game's
 			// teams.
 			CityOwner.AddComplexAttribute(new FieldByRefPickList(new Ref(Plot, Game.type.Teams)));
+			ProductionUnit.AddComplexAttribute(new XmlPickListAttribute(GameInfoProvider.UNITINFO));
+			ProductionBuilding.AddComplexAttribute(new XmlPickListAttribute(GameInfoProvider.BUILDING));
+			ProductionProject.AddComplexAttribute(new XmlPickListAttribute(GameInfoProvider.PROJECT));
+			Buildings.AddComplexAttribute(new XmlPickListAttribute(GameInfoProvider.BUILDING));
+			Religions.AddComplexAttribute(new XmlPickListAttribute(GameInfoProvider.STATERELIGION));
+			HolyCities.AddComplexAttribute(new XmlPickListAttribute(GameInfoProvider.STATERELIGION));
 		}
 
 	    protected override void Initialize()

@@ -16,7 +16,7 @@ namespace Civ4MapGenerator.GameInfo
 {
 	/// <summary>
 	/// Provides the game's info lists (eras, units, terrain, colours...) read from the install
-	/// folder's XML files, each list loaded once and then cached by file path.
+	/// folder's XML files, each list loaded once and then cached by file path and container element.
 	/// </summary>
 	public class GameInfoProvider
 	{
@@ -54,8 +54,8 @@ namespace Civ4MapGenerator.GameInfo
 		public static readonly GameInfoKey ROUTETYPE = new GameInfoKey("Misc\\CIV4RouteInfos.xml", "Loading route types");
 		public static readonly GameInfoKey TERRAINTYPE = new GameInfoKey("Terrain\\CIV4TerrainInfos.xml", "Loading terrain types");
 		/// <summary>
-		/// ALLTERRAINTYPE has the same path as TERRAINTYPE, so the path-keyed cache returns the
-		/// same container for both.
+		/// ALLTERRAINTYPE has the same path and container element as TERRAINTYPE, so the cache
+		/// returns the same container for both.
 		/// </summary>
 		public static readonly GameInfoKey ALLTERRAINTYPE = new GameInfoKey("Terrain\\CIV4TerrainInfos.xml", "Loading terrain types");
 		public static readonly GameInfoKey UNITINFO = new GameInfoKey("Units\\CIV4UnitInfos.xml", "Loading unit infos");
@@ -275,7 +275,7 @@ namespace Civ4MapGenerator.GameInfo
 		public ConceptContainer<Civ4Info> GetGameInfos(GameInfoKey gameInfo)
 		{
 			ConceptContainer<Civ4Info> infos;
-			if (cache.TryGetValue(gameInfo.Path, out infos))
+			if (cache.TryGetValue(gameInfo.Path + "|" + gameInfo.InfoContainerElement, out infos))
 			{
 				return infos;
 			}
@@ -283,7 +283,7 @@ namespace Civ4MapGenerator.GameInfo
 			infos = new ConceptContainer<Civ4Info>();
 			// Cached before parsing, so a failed load leaves an empty or partial list that later
 			// calls return as is.
-			cache[gameInfo.Path] = infos;
+			cache[gameInfo.Path + "|" + gameInfo.InfoContainerElement] = infos;
             string infoPath = gameInfoDir + gameInfo.Path;
 			XmlDocument infosXml = new XmlDocument();
 			infosXml.XmlResolver = null;

@@ -33,9 +33,8 @@ namespace Civ4EditorModel.Wbs.Persist
                 Field<TChild, TDetail1> f = child.GetField(detailField1);
                 Field<TChild, TDetail2> f1 = child.GetField(detailField2);
 
-                // The field objects are converted here, not their values, unlike PairedAdapter.
-                string text = saveContext.Converter.ConvertToString(f);
-                string text1 = saveContext.Converter.ConvertToString(f1);
+                string text = saveContext.Converter.ConvertToString(f.Value);
+                string text1 = saveContext.Converter.ConvertToString(f1.Value);
 
                 saveContext.Write(storedName1 + "=" + text + ", " + storedName2 + "=" + text1);
             }
@@ -44,11 +43,13 @@ namespace Civ4EditorModel.Wbs.Persist
         public override LoadReturnCode Load(Civ4PersistenceLoadContext loadContext, ConceptBase concept)
         {
             Field<TConcept, ConceptContainer<TChild>> containerField = (Field<TConcept,ConceptContainer<TChild>>) concept.GetField(this.containerField);
+            LoadReturnCode loadReturnCode = LoadReturnCode.unfound;
 
             // Consecutive matching lines are read until one no longer starts with the first name,
             // moving to the next line after each.
             while(loadContext.Line.StartsWith(storedName1) && loadContext.Line.Contains(storedName2)) 
             {
+                loadReturnCode = LoadReturnCode.found;
                 string[] splitStrings = loadContext.Line.Split(new string[] { ", " }, StringSplitOptions.RemoveEmptyEntries);
 
                 string s1 = splitStrings[0].Split('=')[1];
@@ -66,8 +67,7 @@ namespace Civ4EditorModel.Wbs.Persist
                 
             }
 
-            // found is returned even when no line matched.
-            return LoadReturnCode.found;
+            return loadReturnCode;
         }
     }
     /// <summary>
@@ -118,17 +118,21 @@ namespace Civ4EditorModel.Wbs.Persist
             Field<C, ConceptContainer<V>> field = (Field<C,ConceptContainer<V>>) concept.GetField(this.field);
             // Without a single Begin line the result stays unfound.
             LoadReturnCode retCode = LoadReturnCode.unfound;
+            int index = 0;
             //while we find "Begin" followed by the stored name, e.g. "BeginLandmark".
             while (loadContext.Line == "Begin" + storedName)
             {
                 loadContext.NextLine();
                 retCode = LoadReturnCode.found;
                 Civ4Persistence<V> persistence = Civ4Persistence<V>.Instance;
-                V val = Foundation.DefaultConcept<V>.NewInstance();
+                // The n-th block fills slot n, where a line read before may have left a
+                // placeholder; the object is in the container before its own lines are read.
+                if (index == field.Value.Count)
+                    field.Value.Add(Foundation.DefaultConcept<V>.NewInstance());
+                V val = field.Value[index++];
                 // The child persistence reads the lines inside the block; the NextLine after it
                 // steps past the End line.
                 persistence.Load(loadContext, val);
-                field.Value.Add(val);
                 loadContext.NextLine();
             }
 

@@ -68,9 +68,11 @@ namespace Civ4EditorModel.Wbs.Persist
 		public override LoadReturnCode Load(Civ4PersistenceLoadContext loadContext, ConceptBase concept)
 		{
 			Field<TConcept, ConceptContainer<TChild>> field = (Field<TConcept,ConceptContainer<TChild>>)concept.GetField(containerField);
+			LoadReturnCode loadReturnCode = LoadReturnCode.unfound;
 			
 			while (loadContext.Line.StartsWith(storedName1) && loadContext.Line.Contains(storedName2))
 			{
+				loadReturnCode = LoadReturnCode.found;
 				String serializedValue1 = null;
 				String serializedValue2 = null;
 				switch (pairStyle)
@@ -99,12 +101,12 @@ namespace Civ4EditorModel.Wbs.Persist
 				Object value1 = loadContext.Converter.ConvertFromString(detailField1, serializedValue1, detailField1.Type);
 				Object value2 = loadContext.Converter.ConvertFromString(detailField2, serializedValue2, detailField2.Type);
 				
-				detailField1.Assign((IConvertible)value1);
-				detailField2.Assign((IConvertible)value2);
+				detailField1.Assign(value1);
+				detailField2.Assign(value2);
 				field.Value.Add(child);
 				loadContext.NextLine();
 			}
-			return LoadReturnCode.found;
+			return loadReturnCode;
 		}
 		
 	}
