@@ -105,7 +105,7 @@ SeaLevel.Value=(PickList<Civ4Info>.GetPickList<Civ4Map>(SeaLevel))[1];
             if (Width.Value > 0 && Height.Value > 0)
             {
                 // Resizing builds a new empty grid, and UpdatePlots then fills it back from the
-                // plot list. A plot whose location lies outside the new size would not fit in it.
+                // plots of the list that fit in it.
                 plots = new Plot[Width.Value, Height.Value];
                 // The count is the full grid, for example 10 by 10 gives 100, whether or not every
                 // plot has been created yet.
@@ -129,9 +129,10 @@ SeaLevel.Value=(PickList<Civ4Info>.GetPickList<Civ4Map>(SeaLevel))[1];
             if (plots == null)
                 plots = new Plot[Width.Value, Height.Value];
 
-            //Now, we place every plot of the list into the array at its location.
+            //Now, we place every plot of the list that fits into the array at its location.
             foreach (Plot p in Plots.Value)
-                plots[p.Location.Value.X, p.Location.Value.Y] = p;
+                if (p.Location.Value.X < plots.GetLength(0) && p.Location.Value.Y < plots.GetLength(1))
+                    plots[p.Location.Value.X, p.Location.Value.Y] = p;
         
         }
 
