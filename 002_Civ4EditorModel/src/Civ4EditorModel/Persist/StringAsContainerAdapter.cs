@@ -35,7 +35,6 @@ namespace Civ4EditorModel.Persist
 		{
 			Field<C, string> field = (Field<C, string>)concept.GetField(this.field);
 			LoadReturnCode loadReturnCode = LoadReturnCode.unfound;
-			// Each line becomes one line of the string.
 			while (loadContext.Line.StartsWith(storedName))
 			{
 				loadReturnCode = LoadReturnCode.found;
