@@ -63,8 +63,7 @@ namespace Civ4Editor.Tests
 				form.Show();
 				Application.DoEvents();
 
-				Bitmap shown = new Bitmap(mapEditor.Width, mapEditor.Height);
-				mapEditor.DrawToBitmap(shown, new Rectangle(0, 0, shown.Width, shown.Height));
+				Bitmap shown = Shown();
 
 				Assert.Equal(Color.Green.ToArgb(), shown.GetPixel(35, 5).ToArgb());
 				Assert.Equal(Color.DarkBlue.ToArgb(), shown.GetPixel(35, 95).ToArgb());
@@ -95,6 +94,12 @@ namespace Civ4Editor.Tests
 			mapEditor.Press(95, 5);
 			Assert.Equal("FEATURE_FOREST", map[9, 9].FeatureType.Value.Type.Value);
 			Assert.Equal("TERRAIN_GRASS", map[9, 9].TerrainType.Value.Type.Value);
+
+			MouseMapEditor withoutMap = new MouseMapEditor();
+			withoutMap.Press(5, 5);
+			withoutMap.Release(5, 5);
+			withoutMap.DrawAction = DrawAction.pen;
+			withoutMap.Press(5, 5);
 		}
 
 		[Fact]
@@ -107,6 +112,15 @@ namespace Civ4Editor.Tests
 			mapEditor.Press(25, 95);
 			mapEditor.Release(25, 95);
 			Assert.Equal(new[] { map[2, 0] }, selected);
+			mapEditor.Release(25, 95);
+
+			mapEditor.Press(18, 5);
+			mapEditor.MoveTo(22, 5);
+			mapEditor.Release(22, 5);
+			mapEditor.Terrain = Terrain("TERRAIN_DESERT");
+			mapEditor.Fill();
+			Assert.Equal("TERRAIN_DESERT", map[1, 9].TerrainType.Value.Type.Value);
+			Assert.Equal("TERRAIN_DESERT", map[2, 9].TerrainType.Value.Type.Value);
 
 			mapEditor.Press(12, 15);
 			mapEditor.MoveTo(35, 38);
@@ -118,6 +132,28 @@ namespace Civ4Editor.Tests
 					   where map[x, y].TerrainType.Value.Type.Value == "TERRAIN_SNOW" select new Point(x, y);
 			Assert.Equal(from x in Enumerable.Range(1, 3) from y in Enumerable.Range(6, 3) select new Point(x, y), snow);
 			Assert.Single(selected);
+		}
+
+		[Fact]
+		public void NestedUpdatesRedrawOnlyAtTheOutermostEnd()
+		{
+			Rectangle plot = new Rectangle(0, 0, 1, 1);
+			mapEditor.BeginUpdate();
+			mapEditor.Fill(plot);
+			mapEditor.EndUpdate(plot);
+
+			mapEditor.BeginUpdate();
+			map[5, 0].TerrainType.Value = Terrain("TERRAIN_OCEAN");
+			Assert.Equal(Color.Green.ToArgb(), Shown().GetPixel(55, 95).ToArgb());
+			mapEditor.EndUpdate(new Rectangle(5, 0, 1, 1));
+			Assert.Equal(Color.DarkBlue.ToArgb(), Shown().GetPixel(55, 95).ToArgb());
+		}
+
+		private Bitmap Shown()
+		{
+			Bitmap shown = new Bitmap(mapEditor.Width, mapEditor.Height);
+			mapEditor.DrawToBitmap(shown, new Rectangle(0, 0, shown.Width, shown.Height));
+			return shown;
 		}
 
 		[Fact]

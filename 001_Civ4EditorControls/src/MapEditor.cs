@@ -160,7 +160,7 @@ namespace Civ4EditorControls
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            if (e.Button == MouseButtons.Left)
+            if (e.Button == MouseButtons.Left && map != null)
             {
                 switch (drawAction)
                 {
@@ -189,7 +189,9 @@ namespace Civ4EditorControls
             switch (drawAction)
             {
                 case DrawAction.select:
-                    SelectPlots();
+                    // A release with no press in select mode before it selects nothing.
+                    if (focusBounds != new Rectangle())
+                        SelectPlots();
                     focusBounds = new Rectangle();
                     break;
 
@@ -275,8 +277,8 @@ namespace Civ4EditorControls
 
             if (selectedBounds != new Rectangle())
             {
-                Pen pen = new Pen(Brushes.Black);
-                e.Graphics.DrawRectangle(pen, ToPixelCoordinates(selectedBounds));
+                using (Pen pen = new Pen(Brushes.Black))
+                    e.Graphics.DrawRectangle(pen, ToPixelCoordinates(selectedBounds));
             }
 
             base.OnPaint(e);
@@ -294,15 +296,16 @@ namespace Civ4EditorControls
         }
 
         /// <summary>
-        /// Each axis grows by one tile so a partly covered tile counts. The location then moves
-        /// down so Top is the lowest map row. Example with 10 px tiles and 50 rows: pixels
-        /// (0,0,25,15) become plots X=0, Y=48, 3 wide, 2 high.
+        /// Each axis counts every tile from the one of the first pixel to the one of the last, so a
+        /// partly covered tile counts. The location then moves down so Top is the lowest map row.
+        /// Example with 10 px tiles and 50 rows: pixels (0,0,25,15) become plots X=0, Y=48, 3
+        /// wide, 2 high.
         /// </summary>
         public Rectangle ToMapCoordinates(Rectangle rectangle)
         {
+            rectangle.Width = rectangle.Right / tileWidth - rectangle.X / tileWidth + 1;
+            rectangle.Height = rectangle.Bottom / tileHeight - rectangle.Y / tileHeight + 1;
             rectangle.Location = ToMapCoordinates(rectangle.Location);
-            rectangle.Width = rectangle.Width / tileWidth + 1;
-            rectangle.Height = rectangle.Height / tileHeight + 1;
             rectangle.Location = new Point(rectangle.Location.X, rectangle.Location.Y - (rectangle.Height - 1));
             return rectangle;
         }
@@ -362,6 +365,7 @@ namespace Civ4EditorControls
             Pen Forest = new Pen(Brushes.DarkGreen);
             Pen Jungle = new Pen(Brushes.DarkOliveGreen);
             Pen Ice = new Pen(Brushes.SkyBlue);
+            Graphics g = null;
 
             // Set before painting so MapChanged calls made from inside this method are ignored.
             // The finally block always resets it.
@@ -372,9 +376,13 @@ namespace Civ4EditorControls
                 // The buffer is recreated only when the zoom or the map size has changed.
                 // Otherwise untouched tiles keep their old pixels.
                 if (buffer == null || buffer.Width != map.Width.Value * tileWidth || buffer.Height != map.Height.Value * tileHeight)
+                {
+                    if (buffer != null)
+                        buffer.Dispose();
                     buffer = new Bitmap(map.Width.Value * tileWidth, map.Height.Value * tileHeight);
+                }
 
-                Graphics g = Graphics.FromImage(buffer);
+                g = Graphics.FromImage(buffer);
                 Rectangle rect = new Rectangle();
                 rect.Width = tileWidth;
                 rect.Height = tileHeight;
@@ -467,11 +475,15 @@ namespace Civ4EditorControls
                 // updateRegion when the clip is that same region.
                 Invalidate(ToPixelCoordinates(clip.GetBounds(g)));
                 clip.MakeEmpty();
+                if (clip != updateRegion)
+                    clip.Dispose();
             }
             finally
             {
                 //Free GDI resources
                 drawingMap = false;
+                if (g != null)
+                    g.Dispose();
                 Ocean.Dispose();
                 Coast.Dispose();
                 Grass.Dispose();
@@ -516,10 +528,12 @@ namespace Civ4EditorControls
         /// </summary>
         public void BeginUpdate()
         {
-            updateCount++;
-
-            updateRegion.MakeEmpty();
-            map.MapChanged -= new Civ4EditorModel.Wbs.MapChangedEvent(MapChanged);
+            // Only the outermost call starts the batch, so nested pairs unhook and rehook once.
+            if (updateCount++ == 0)
+            {
+                updateRegion.MakeEmpty();
+                map.MapChanged -= new Civ4EditorModel.Wbs.MapChangedEvent(MapChanged);
+            }
         }
 
         /// <summary>
@@ -530,10 +544,10 @@ namespace Civ4EditorControls
             updateCount--;
 
             updateRegion.Union(changedPlots);
-            map.MapChanged += new Civ4EditorModel.Wbs.MapChangedEvent(MapChanged);
 
             if (updateCount == 0)
             {
+                map.MapChanged += new Civ4EditorModel.Wbs.MapChangedEvent(MapChanged);
                 DrawMap();
             }
         }
@@ -594,6 +608,8 @@ namespace Civ4EditorControls
             {
                 components.Dispose();
             }
+            if (disposing && buffer != null)
+                buffer.Dispose();
             base.Dispose(disposing);
         }
 
