@@ -1,6 +1,8 @@
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Civ4EditorModel.Wbs;
 using Civ4MapGenerator.GameInfo;
 using Xunit;
@@ -31,6 +33,8 @@ namespace Civ4Editor.Tests
 			Assert.Equal("TERRAIN_PEAK", GameInfoProvider.PeakInfo.Type.Value);
 			Assert.All(provider.GetGameInfos(GameInfoProvider.FEATURE), feature => Assert.True(feature.IsFeature.Value));
 			Assert.DoesNotContain(provider.GetGameInfos(GameInfoProvider.TERRAINTYPE), terrain => terrain.IsFeature.Value);
+			Assert.Equal(provider.GetGameInfos(GameInfoProvider.TERRAINTYPE).Concat(provider.GetGameInfos(GameInfoProvider.FEATURE)),
+				provider.GetGameInfos(GameInfoProvider.ALLTERRAINTYPE));
 
 			Assert.EndsWith(@"saves\WorldBuilder", provider.SavePath);
 			Assert.True(Directory.Exists(provider.SavePath));
@@ -39,6 +43,22 @@ namespace Civ4Editor.Tests
 			Assert.Null(provider.Find(GameInfoProvider.TECHNOLOGY, "TECH_UNKNOWN"));
 			Assert.Equal("TERRAIN_DESERT", provider.GetTerrain("Desert").Type.Value);
 			Assert.Null(provider.GetTerrain("Lava"));
+		}
+
+		[Fact]
+		public void ColoursReadTheSameWhateverTheCulture()
+		{
+			GameInfoProvider provider = GameInfos.Load();
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				provider.LoadColors();
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 	}
 }

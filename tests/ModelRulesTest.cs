@@ -40,6 +40,14 @@ namespace Civ4Editor.Tests
 			plot.TerrainType.Value = provider.Find(GameInfoProvider.TERRAINTYPE, "TERRAIN_DESERT");
 			Assert.Equal(new[] { null, plot }, changes);
 
+			Plot next = map[2, 1];
+			map.Plots.Value.Remove(plot);
+			map.Plots.Value.ResetBindings();
+			changes.Clear();
+			plot.TerrainType.Value = provider.Find(GameInfoProvider.TERRAINTYPE, "TERRAIN_SNOW");
+			next.TerrainType.Value = provider.Find(GameInfoProvider.TERRAINTYPE, "TERRAIN_SNOW");
+			Assert.Equal(new[] { next }, changes);
+
 			map.WrapX.Value = false;
 			Assert.Equal(0, map.TopLatitude.Value);
 			Assert.Equal(0, map.BottomLatitude.Value);
@@ -101,6 +109,11 @@ namespace Civ4Editor.Tests
 
 			Team team = wbs.Teams.Value[0];
 			Assert.Same(wbs.Game.Value.Teams.Value, PickList<Team>.GetPickListExplicit(team.AtWarWith).Elements);
+
+			City city = DefaultConcept<City>.Create();
+			city.CityOwner.Value = wbs.Players.Value[0];
+			map[1, 1].City.Value = city;
+			Assert.Same(wbs.Game.Value.Players.Value, PickList<Player>.GetPickList(city.CityOwner));
 		}
 	}
 }

@@ -31,7 +31,7 @@ namespace Civ4Editor.Tests
 				Player player = wbs.Players.Value[i];
 				Team team = wbs.Teams.Value[i];
 				Assert.Same(team, player.Team.Value);
-				Assert.Same(GameInfoProvider.NullInfo, player.Color.Value);
+				Assert.Same(provider.GetGameInfos(GameInfoProvider.PLAYERCOLOR)[i + 1], player.Color.Value);
 				Assert.Same(GameInfoProvider.NullInfo, player.CivType.Value);
 				Assert.Same(GameInfoProvider.NullInfo, player.LeaderType.Value);
 				Assert.Same(provider.GetGameInfos(GameInfoProvider.HANDICAP)[3], player.Handicap.Value);

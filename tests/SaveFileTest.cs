@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Civ4EditorModel.Wbs;
+using Civ4EditorModel.Wbs.Persist;
 using Civ4MapGenerator.GameInfo;
 using Civ4MapGenerator.Wbs;
 using Foundation;
@@ -98,6 +99,7 @@ namespace Civ4Editor.Tests
 				Assert.Contains(lines, saved);
 			Assert.Equal(3, saved.Split('\n').Count(line => line == "BeginTeam"));
 			Assert.Equal(File.ReadAllBytes("roundtrip1.wbs"), File.ReadAllBytes("roundtrip2.wbs"));
+			Assert.NotNull(Civ4Persistence<PlayerValue>.Instance);
 		}
 
 		[Fact]

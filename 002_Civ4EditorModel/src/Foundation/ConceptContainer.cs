@@ -12,6 +12,11 @@ namespace Foundation
 		/// </summary>
 		internal Action<V, bool> ElementAttached;
 
+		/// <summary>
+		/// The element being removed, while its ItemDeleted change is raised.
+		/// </summary>
+		public V Removed { get; private set; }
+
 		public ConceptContainer()
 		{
 		}
@@ -47,7 +52,9 @@ namespace Foundation
 		{
 			if (ElementAttached != null)
 				ElementAttached(this[index], false);
+			Removed = this[index];
 			base.RemoveItem(index);
+			Removed = default(V);
 		}
 	}
 }

@@ -27,9 +27,9 @@ namespace Civ4EditorModel.Wbs
 
 		protected override void InitializePrototype()
 		{
-			// The owner pick list is built by following a reference from the plot to the game's
-			// teams.
-			CityOwner.AddComplexAttribute(new FieldByRefPickList(new Ref(Plot, Game.type.Teams)));
+			// The owner pick list is built by following a reference from the owner to the game's
+			// players.
+			CityOwner.AddComplexAttribute(new FieldByRefPickList(new Ref(CityOwner, Player.type.Game, Game.type.Players)));
 			ProductionUnit.AddComplexAttribute(new XmlPickListAttribute(GameInfoProvider.UNITINFO));
 			ProductionBuilding.AddComplexAttribute(new XmlPickListAttribute(GameInfoProvider.BUILDING));
 			ProductionProject.AddComplexAttribute(new XmlPickListAttribute(GameInfoProvider.PROJECT));

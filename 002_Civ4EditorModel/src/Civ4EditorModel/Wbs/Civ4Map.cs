@@ -144,13 +144,19 @@ SeaLevel.Value=(PickList<Civ4Info>.GetPickList<Civ4Map>(SeaLevel))[1];
 
         private void PlotsChanged(object sender, ListChangedEventArgs e)
         {
-            // The plot is read before the change type is checked. After a deletion NewIndex no
-            // longer points at the removed plot.
-            Plot plot = Plots.Value[e.NewIndex];
+            // After a deletion NewIndex no longer points at the removed plot, so the container
+            // hands that plot on while the change is raised.
+            Plot plot;
             if (e.ListChangedType == ListChangedType.ItemAdded)
+            {
+                plot = Plots.Value[e.NewIndex];
                 plot.PlotChanged += new PlotChangedEvent(PlotChanged);
+            }
             else if (e.ListChangedType == ListChangedType.ItemDeleted)
+            {
+                plot = Plots.Value.Removed;
                 plot.PlotChanged -= new PlotChangedEvent(PlotChanged);
+            }
             else return;
 
             OnMapChanged(plot);

@@ -108,7 +108,8 @@ namespace Civ4EditorModel.Wbs
 				// players.
 				player.Team.Value = team;
 
-				player.Color.Value = GameInfoProvider.NullInfo;
+				// The colours follow the "None" entry at index 0.
+				player.Color.Value = playerColors[i + 1];
 				Players.Value.Add( player );
 				i++;
 			}

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Xml;
 using System.IO;
 using Foundation;
@@ -16,7 +17,7 @@ namespace Civ4MapGenerator.GameInfo
 {
 	/// <summary>
 	/// Provides the game's info lists (eras, units, terrain, colours...) read from the install
-	/// folder's XML files, each list loaded once and then cached by file path and container element.
+	/// folder's XML files, each list loaded once and then cached by its key.
 	/// </summary>
 	public class GameInfoProvider
 	{
@@ -54,8 +55,8 @@ namespace Civ4MapGenerator.GameInfo
 		public static readonly GameInfoKey ROUTETYPE = new GameInfoKey("Misc\\CIV4RouteInfos.xml", "Loading route types");
 		public static readonly GameInfoKey TERRAINTYPE = new GameInfoKey("Terrain\\CIV4TerrainInfos.xml", "Loading terrain types");
 		/// <summary>
-		/// ALLTERRAINTYPE has the same path and container element as TERRAINTYPE, so the cache
-		/// returns the same container for both.
+		/// ALLTERRAINTYPE has the same path as TERRAINTYPE; Preload caches under it the terrains
+		/// followed by the features.
 		/// </summary>
 		public static readonly GameInfoKey ALLTERRAINTYPE = new GameInfoKey("Terrain\\CIV4TerrainInfos.xml", "Loading terrain types");
 		public static readonly GameInfoKey UNITINFO = new GameInfoKey("Units\\CIV4UnitInfos.xml", "Loading unit infos");
@@ -145,7 +146,7 @@ namespace Civ4MapGenerator.GameInfo
 		}
 
 		private readonly Dictionary<string, string> descriptions = new Dictionary<string, string>();
-		private Dictionary<string, ConceptContainer<Civ4Info>> cache = new Dictionary<string, ConceptContainer<Civ4Info>>();
+		private Dictionary<GameInfoKey, ConceptContainer<Civ4Info>> cache = new Dictionary<GameInfoKey, ConceptContainer<Civ4Info>>();
 		private Dictionary<string, Civ4Info> colors = new Dictionary<string, Civ4Info>();
 
 		string civ4InstallDir;
@@ -160,6 +161,7 @@ namespace Civ4MapGenerator.GameInfo
 		{
 			Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Firaxis Games\Sid Meier's Civilization 4");
 			civ4InstallDir = (string)key.GetValue("INSTALLDIR");
+			key.Close();
 			gameInfoDir = civ4InstallDir + @"\Assets\XML\";
 			savePath = civ4InstallDir + @"\_Civ4Saves.lnk";
 			RenveRel.Samples.ShellLink.ShellShortcut link = new RenveRel.Samples.ShellLink.ShellShortcut(savePath);
@@ -248,7 +250,8 @@ namespace Civ4MapGenerator.GameInfo
 		{
 			XmlDocument colorDoc = new XmlDocument();
 			colorDoc.XmlResolver = null;
-			colorDoc.Load(new FileStream(gameInfoDir + @"Interface\CIV4ColorVals.xml", FileMode.Open, FileAccess.Read));
+			using (FileStream colorFile = new FileStream(gameInfoDir + @"Interface\CIV4ColorVals.xml", FileMode.Open, FileAccess.Read))
+				colorDoc.Load(colorFile);
 			foreach (XmlElement element in ((XmlElement)colorDoc.DocumentElement.GetElementsByTagName("ColorVals")[0]).GetElementsByTagName("ColorVal"))
 			{
 				string type = element.GetElementsByTagName("Type")[0].InnerText;
@@ -260,7 +263,7 @@ namespace Civ4MapGenerator.GameInfo
 				Civ4Info info = DefaultConcept<Civ4Info>.Create();
 				// Components are fractions from 0 to 1 scaled to 0..255; e.g. fRed 0.5 gives
 				// (int)127.5 = 127.
-				Color color = Color.FromArgb((int)(255 * Double.Parse(fAlpha)), (int)(255 * Double.Parse(fRed)), (int)(255 * Double.Parse(fGreen)), (int)(255 * Double.Parse(fBlue)));
+				Color color = Color.FromArgb((int)(255 * Double.Parse(fAlpha, CultureInfo.InvariantCulture)), (int)(255 * Double.Parse(fRed, CultureInfo.InvariantCulture)), (int)(255 * Double.Parse(fGreen, CultureInfo.InvariantCulture)), (int)(255 * Double.Parse(fBlue, CultureInfo.InvariantCulture)));
 				info.Color.Value = color;
 				info.Type.Value = type;
 				info.Description.Value = type;
@@ -275,7 +278,7 @@ namespace Civ4MapGenerator.GameInfo
 		public ConceptContainer<Civ4Info> GetGameInfos(GameInfoKey gameInfo)
 		{
 			ConceptContainer<Civ4Info> infos;
-			if (cache.TryGetValue(gameInfo.Path + "|" + gameInfo.InfoContainerElement, out infos))
+			if (cache.TryGetValue(gameInfo, out infos))
 			{
 				return infos;
 			}
@@ -283,11 +286,12 @@ namespace Civ4MapGenerator.GameInfo
 			infos = new ConceptContainer<Civ4Info>();
 			// Cached before parsing, so a failed load leaves an empty or partial list that later
 			// calls return as is.
-			cache[gameInfo.Path + "|" + gameInfo.InfoContainerElement] = infos;
+			cache[gameInfo] = infos;
             string infoPath = gameInfoDir + gameInfo.Path;
 			XmlDocument infosXml = new XmlDocument();
 			infosXml.XmlResolver = null;
-			infosXml.Load(new FileStream(infoPath, FileMode.Open, FileAccess.Read));
+			using (FileStream infosFile = new FileStream(infoPath, FileMode.Open, FileAccess.Read))
+				infosXml.Load(infosFile);
 			// With no container element, the first child of the root element holds the entries.
 			XmlElement gameInfos = (XmlElement)infosXml.DocumentElement.GetElementsByTagName(gameInfo.InfoContainerElement != null ? gameInfo.InfoContainerElement : "*")[0];
 			foreach (XmlElement element in gameInfos)
@@ -423,6 +427,7 @@ namespace Civ4MapGenerator.GameInfo
 				// sees the flag.
 				feature.IsFeature.Value = true;
 			}
+			Instance.cache[ALLTERRAINTYPE] = terrains;
 		}
 
 		/// <summary>

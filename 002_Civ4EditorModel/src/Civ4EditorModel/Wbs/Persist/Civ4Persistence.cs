@@ -44,7 +44,7 @@ namespace Civ4EditorModel.Wbs.Persist
 					else
 						instanceType = typeof(Civ4Persistence<C>);
 
-					var constructorInfo = instanceType.GetConstructor(new Type[0]);
+					var constructorInfo = instanceType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new Type[0], null);
 					if (constructorInfo == null)
 						throw new Exception("No parameterless constructor found for " + instanceType.Name + " for concept type " + typeof(C).Name);
 					instance = (Civ4Persistence<C>)constructorInfo.Invoke(null);
@@ -57,8 +57,8 @@ namespace Civ4EditorModel.Wbs.Persist
 		{
 			// Writing goes to a temporary file first and replaces the target only after Save
 			// returns, so an exception during writing leaves the old file in place.
-			Stream stream = new FileStream(file + ".temp", FileMode.Create, FileAccess.Write);
-			Save(stream, concept, converter);
+			using (Stream stream = new FileStream(file + ".temp", FileMode.Create, FileAccess.Write))
+				Save(stream, concept, converter);
 			File.Delete(file);
 			File.Move(file + ".temp", file);
 		}
