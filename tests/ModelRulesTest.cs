@@ -102,7 +102,7 @@ namespace Civ4Editor.Tests
 		}
 
 		[Fact]
-		public void PickListsGiveTheGameInfosAndTheGamesTeams()
+		public void PickListsGiveTheGameInfosAndTheGamesTeamsAndPlayers()
 		{
 			Civ4Map map = wbs.Map.Value;
 			Assert.Same(provider.GetGameInfos(GameInfoProvider.SEALEVEL), PickList<Civ4Info>.GetPickList(map.SeaLevel));
@@ -112,7 +112,6 @@ namespace Civ4Editor.Tests
 
 			City city = DefaultConcept<City>.Create();
 			city.CityOwner.Value = wbs.Players.Value[0];
-			map[1, 1].City.Value = city;
 			Assert.Same(wbs.Game.Value.Players.Value, PickList<Player>.GetPickList(city.CityOwner));
 		}
 	}
