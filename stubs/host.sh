@@ -9,7 +9,7 @@ state="$stubs/.host"
 
 # The key is taken from the code that opens it; Mono's file-backed registry keeps each key as a
 # folder, in lower case, holding its values.xml.
-key=$(sed -n 's/.*LocalMachine.OpenSubKey(@"\([^"]*\)").*/\1/p' "$stubs/../002_Civ4EditorModel/src/Civ4MapGenerator/GameInfo/GameInfoProvider.cs")
+key=$(sed -n 's/.*LocalMachine.OpenSubKey(@"\([^"]*\)").*/\1/p' "$stubs/../Civ4EditorModel/src/Civ4MapGenerator/GameInfo/GameInfoProvider.cs")
 keydir="$state/registry/LocalMachine/$(echo "$key" | tr '\\' / | tr '[:upper:]' '[:lower:]')"
 mkdir -p "$keydir" "$state/saves/WorldBuilder"
 cat > "$keydir/values.xml" <<VALUES
