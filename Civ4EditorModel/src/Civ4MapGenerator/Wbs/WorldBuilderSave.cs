@@ -27,16 +27,13 @@ namespace Civ4MapGenerator.Wbs
 		public static WorldBuilderSave Load(String file)
 		{
 		    WorldBuilderSave wbs = DefaultConcept<WorldBuilderSave>.NewInstance();
-			Civ4Persistence<WorldBuilderSave> p = Civ4Persistence<WorldBuilderSave>.Instance;
-			
-			p.Load(file, wbs, wbs);		
+			Civ4Persistence<WorldBuilderSave>.Instance.Load(file, wbs, wbs);
 			wbs.Game.Value.Map.Value.UpdatePlots();
 			return wbs;
 		}
 		public void Save(String file)
 		{
-			Civ4Persistence<WorldBuilderSave> p = Civ4Persistence<WorldBuilderSave>.Instance;
-			p.Save(file, this, this);
+			Civ4Persistence<WorldBuilderSave>.Instance.Save(file, this, this);
 		}
 		protected override void Initialize()
 		{
@@ -64,27 +61,25 @@ namespace Civ4MapGenerator.Wbs
 		}
 		public object ConvertFromString(FieldBase field, string s, System.Type destType)
 		{
-	    	Type t = destType;
-	    	
-			if (t == typeof (Civ4Info)) 
+			if (destType == typeof (Civ4Info)) 
 			   return LookupCiv4Info(field, s);
-	    	if (t == typeof (Team)) 
+	    	if (destType == typeof (Team)) 
 	    	{
     			int n = int.Parse(s);
     			while (n >= Teams.Value.Count)
     			   Teams.Value.Add(DefaultConcept<Team>.NewInstance());
     			return Teams.Value[n];
 	    	}
-	    	if (t == typeof (Player)) 
+	    	if (destType == typeof (Player)) 
 	    	{
     			int n = int.Parse(s);
     			while (n >= Players.Value.Count)
     			   Players.Value.Add(DefaultConcept<Player>.NewInstance());
     			return Players.Value[n];
 	    	}
-			if (t == typeof (Boolean))
+			if (destType == typeof (Boolean))
 				return (s == "1");
-			if (GenericsUtil.IsType(t,typeof(Enum)))
+			if (GenericsUtil.IsType(destType,typeof(Enum)))
 			{
 				int val = int.Parse(s);
 				foreach (Enum e in Enum.GetValues(destType))
@@ -94,7 +89,7 @@ namespace Civ4MapGenerator.Wbs
 			}
 			try
 			{
-				return Convert.ChangeType(s, t);
+				return Convert.ChangeType(s, destType);
 			}
 			catch (InvalidCastException)
 			{
@@ -106,9 +101,7 @@ namespace Civ4MapGenerator.Wbs
 		{
 			XmlPickListAttribute pickList = field.Prototype.GetComplexAttribute<XmlPickListAttribute>();
 			
-			Civ4Info info = GameInfoProvider.Instance.Find(pickList.GameInfoKey, fieldValue);
-		
-			return info;
+			return GameInfoProvider.Instance.Find(pickList.GameInfoKey, fieldValue);
 		}
 		public static readonly WorldBuilderSave type = Prototype<WorldBuilderSave>.Instance;
 	}

@@ -100,8 +100,7 @@ namespace Civ4EditorModel.Wbs.Persist
 		public static string GetSectionName()
 		{
 			var attr = ReflectionUtil.GetCustomAttribute<Civ4PersistenceAttribute>(typeof(C));
-			var sectionName = ((attr != null && attr.Name != null) ? attr.Name : typeof(C).Name);
-			return sectionName;
+			return (attr != null && attr.Name != null) ? attr.Name : typeof(C).Name;
 		}
 
 	    private void SaveHeader(Civ4PersistenceSaveContext context)
@@ -143,15 +142,14 @@ namespace Civ4EditorModel.Wbs.Persist
 			while (context.Line != null && !context.Line.StartsWith("End"))
 			{
 				bool nextLine = true;
-				foreach (var pKvp in remainingAdapters)
+				foreach (var adapter in remainingAdapters)
 				{
-					var toRemove = pKvp;
-					var code = toRemove.Load(context, concept);
+					var code = adapter.Load(context, concept);
 					// remove means the adapter consumed the line and is done; the loop then
 					// advances to the next line.
 					if (code == LoadReturnCode.remove)
 					{
-						remainingAdapters.Remove(toRemove);
+						remainingAdapters.Remove(adapter);
 						break;
 					}
 					else if (code == LoadReturnCode.found)

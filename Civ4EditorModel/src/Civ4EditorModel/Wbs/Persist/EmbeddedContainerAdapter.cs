@@ -30,13 +30,13 @@ namespace Civ4EditorModel.Wbs.Persist
             foreach (TChild child in containerField.Value)
             {
                 
-                Field<TChild, TDetail1> f = child.GetField(detailField1);
-                Field<TChild, TDetail2> f1 = child.GetField(detailField2);
+                Field<TChild, TDetail1> detail1 = child.GetField(detailField1);
+                Field<TChild, TDetail2> detail2 = child.GetField(detailField2);
 
-                string text = saveContext.Converter.ConvertToString(f.Value);
-                string text1 = saveContext.Converter.ConvertToString(f1.Value);
+                string text1 = saveContext.Converter.ConvertToString(detail1.Value);
+                string text2 = saveContext.Converter.ConvertToString(detail2.Value);
 
-                saveContext.Write(storedName1 + "=" + text + ", " + storedName2 + "=" + text1);
+                saveContext.Write(storedName1 + "=" + text1 + ", " + storedName2 + "=" + text2);
             }
         }
 

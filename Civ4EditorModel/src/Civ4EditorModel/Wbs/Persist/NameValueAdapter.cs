@@ -44,8 +44,7 @@ namespace Civ4EditorModel.Wbs.Persist
 			if (field.ObjectValue == null) 
 				return;
 
-			var typeName = saveContext.Converter.ConvertToString(field.ObjectValue);
-			saveContext.WriteValue(storedName, typeName);
+			saveContext.WriteValue(storedName, saveContext.Converter.ConvertToString(field.ObjectValue));
 		}
 
 		public override LoadReturnCode Load(Civ4PersistenceLoadContext loadContext, ConceptBase concept)
@@ -56,9 +55,7 @@ namespace Civ4EditorModel.Wbs.Persist
 			// that line if it comes first in the list.
 			if (loadContext.Line.StartsWith(storedName))
 			{
-				object value = LoadValue(loadContext, field, field.Type);
-
-				field.ObjectValue = value;
+				field.ObjectValue = LoadValue(loadContext, field, field.Type);
 				// Returning remove drops this adapter from the remaining list, so a second line
 				// with the same name is not read by it.
 				return LoadReturnCode.remove;
@@ -72,8 +69,7 @@ namespace Civ4EditorModel.Wbs.Persist
 			// Everything after the first '=' is the value; a line with no '=' yields the whole
 			// line, since IndexOf returns -1.
 			var valueString = loadContext.Line.Substring(loadContext.Line.IndexOf('=') + 1);
-			var value = loadContext.Converter.ConvertFromString(field, valueString, destType);
-			return value;
+			return loadContext.Converter.ConvertFromString(field, valueString, destType);
 		}
 
 		public FieldBase Field

@@ -27,11 +27,11 @@ namespace Civ4EditorModel.Wbs.Persist
 
 		public override PickList<W> CreatePickList<C, V, W>(Foundation.Field<C, V> field)
 		{
-			var cc = GameInfoProvider.Instance.GetGameInfos(gameInfoKey);
+			var infos = GameInfoProvider.Instance.GetGameInfos(gameInfoKey);
 			var pickList = new PickList<W>();
 			// The cast through object only succeeds when the returned collection is a BindingList
 			// of W; any other collection type throws InvalidCastException here.
-			pickList.Elements = (BindingList<W>)(object) cc;
+			pickList.Elements = (BindingList<W>)(object) infos;
 			return pickList;
 		}
 	}
