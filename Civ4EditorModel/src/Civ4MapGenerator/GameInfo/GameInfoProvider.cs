@@ -231,8 +231,7 @@ namespace Civ4MapGenerator.GameInfo
 						}
 						else if (inEnglish)
 						{
-							string text = reader.Value;
-							descriptions[tagName] = text;
+							descriptions[tagName] = reader.Value;
 							tagName = null;
 							inEnglish = false;
 						}
@@ -327,8 +326,7 @@ namespace Civ4MapGenerator.GameInfo
 						{
 							// Description holds a text key; keys with no loaded text leave the
 							// description unset.
-							string text = descriptions[description];
-							newInfo.Description.Value = text;
+							newInfo.Description.Value = descriptions[description];
 						}
                         catch (KeyNotFoundException) // suppress it
 						{
@@ -346,8 +344,7 @@ namespace Civ4MapGenerator.GameInfo
 				{
 					string type = element.InnerText;
 					newInfo.Type.Value = type;
-					string description = type;
-					newInfo.Description.Value = description;
+					newInfo.Description.Value = type;
 				}
 				infos.Add(newInfo);
 			}
@@ -456,7 +453,6 @@ namespace Civ4MapGenerator.GameInfo
 		)
 		{
 			this.path = path;
-			this.path = path;
 			this.description = description;
 		}
 
@@ -467,7 +463,6 @@ namespace Civ4MapGenerator.GameInfo
 			bool sort
 		)
 		{
-			this.path = path;
 			this.path = path;
 			this.description = description;
 			this.sort = sort;
