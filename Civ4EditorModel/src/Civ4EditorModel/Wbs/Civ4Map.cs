@@ -187,7 +187,7 @@ SeaLevel.Value=(PickList<Civ4Info>.GetPickList<Civ4Map>(SeaLevel))[1];
                     // The first terrain type of the game info is looked up once and reused for
                     // every new plot.
                     if (defaultTerrainType == null)
-                        defaultTerrainType = (Civ4MapGenerator.GameInfo.GameInfoProvider.Instance.GetGameInfos(Civ4MapGenerator.GameInfo.GameInfoProvider.TERRAINTYPE))[0] as Civ4Info;
+                        defaultTerrainType = Civ4MapGenerator.GameInfo.GameInfoProvider.Instance.GetGameInfos(Civ4MapGenerator.GameInfo.GameInfoProvider.TERRAINTYPE)[0];
                     plot.TerrainType.Value = defaultTerrainType;
             }
 

@@ -200,8 +200,7 @@ namespace Civ4EditorModel.Wbs {
         /// reordered or removed.
         /// </summary>
         public int GetIndex(Field<Player, int> field) {
-            int index = Game.Value.Players.Value.IndexOf(this);
-            return index;
+            return Game.Value.Players.Value.IndexOf(this);
         }
 
         protected Player() {

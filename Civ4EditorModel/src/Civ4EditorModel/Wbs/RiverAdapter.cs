@@ -22,16 +22,14 @@ namespace Civ4EditorModel.Wbs
 				if( value == River.northOfEastboundRiver || value == River.northOfWestboundRiver )
 				{
 					saveContext.Write( "isNOfRiver" );
-					// Eastbound is written as 1 and westbound as 3. Load casts this number to
-					// Compass, so these values must match Compass.east and Compass.west.
-					saveContext.Write( "RiverWEDirection=" +( value == River.northOfEastboundRiver ?1.ToString():3.ToString() ) );
+					// The direction is written as the number of its Compass value, which Load
+					// casts back to Compass.
+					saveContext.Write( "RiverWEDirection=" +(int)( value == River.northOfEastboundRiver ?Compass.east:Compass.west ) );
 				}
 				else if( value == River.westOfNorthboundRiver || value == River.westOfSouthboundRiver )
 				{
 					saveContext.Write( "isWOfRiver" );
-					// Northbound is 0 and southbound 2, and these must match Compass.north and
-					// Compass.south on load.
-					saveContext.Write( "RiverNSDirection=" +( value == River.westOfNorthboundRiver ?0.ToString():2.ToString() ) );
+					saveContext.Write( "RiverNSDirection=" +(int)( value == River.westOfNorthboundRiver ?Compass.north:Compass.south ) );
 				}
 			}
 		}

@@ -61,8 +61,7 @@ namespace Civ4EditorModel.Wbs
 		{
 			// The index is the team's position in the game list, so removing an earlier team
 			// renumbers the later ones.
-			int index = Game.Value.Teams.Value.IndexOf( this );
-			return index;
+			return Game.Value.Teams.Value.IndexOf( this );
 		}
 
 		public string GetDescription( Field<Team, string> field )
