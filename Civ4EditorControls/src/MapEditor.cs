@@ -171,8 +171,7 @@ namespace Civ4EditorControls
                         break;
 
                     case DrawAction.pen:
-                        Point location = ToMapCoordinates(e.Location);
-                        Draw(location);
+                        Draw(ToMapCoordinates(e.Location));
                         break;
                 }
 
@@ -339,9 +338,7 @@ namespace Civ4EditorControls
         /// </summary>
         public Rectangle ToPixelCoordinates(RectangleF rectangle)
         {
-            Rectangle r = new Rectangle((int)rectangle.Left, (int)rectangle.Top, (int)rectangle.Width, (int)rectangle.Height);
-            r = ToPixelCoordinates(r);
-            return r;
+            return ToPixelCoordinates(new Rectangle((int)rectangle.Left, (int)rectangle.Top, (int)rectangle.Width, (int)rectangle.Height));
         }
 
         /// <summary>

@@ -15,7 +15,6 @@ namespace Civ4EditorControls
         /// </summary>
         public ToolStripNumericUpDownItem() : base(new ToolStripNumericUpDown())
         {
-            NumericUpDown numericUpDown = Control as NumericUpDown;
         }
 
         /// <summary>
