@@ -8,7 +8,7 @@ namespace Civ4Editor.Tests
 {
 	/// <summary>
 	/// The provider is one per process, so Preload runs once, here, and its progress calls are
-	/// kept for the test of J1. Every test that needs the infos calls Load first.
+	/// kept for the test of Preload. Every test that needs the infos calls Load first.
 	/// </summary>
 	public static class GameInfos
 	{
